@@ -97,9 +97,9 @@ namespace brateRix.Tests {
 
 		[Fact]
 		public void WebPageClientsGetWelcomePongAndPrintResults() {
-			using (ClientWebSocket a = Connect(port))
-			using (ClientWebSocket b = Connect(port)) {
+			using (ClientWebSocket a = Connect(port)) {
 				Assert.StartsWith("Welcome ", Receive(a));
+				ClientWebSocket b = Connect(port);
 				string welcomeB = Receive(b);
 				Assert.Equal(welcomeB, Receive(a));
 				Send(a, "ping");

@@ -102,7 +102,7 @@ namespace SuperSocket.WebSocket {
 				}
 				session.Socket = WebSocketProtocol.CreateFromStream(stream, true, null, TimeSpan.FromSeconds(config.KeepAliveTime));
 				sessions[session.SessionID] = session;
-				NewSessionConnected?.Invoke(session);
+				Handle(() => NewSessionConnected?.Invoke(session));
 				byte[] buffer = new byte[config.MaxRequestLength];
 				while (true) {
 					int length = 0;
@@ -117,12 +117,22 @@ namespace SuperSocket.WebSocket {
 					} while (!result.EndOfMessage);
 					if (result.MessageType == WebSocketMessageType.Close)
 						break;
-					NewMessageReceived?.Invoke(session, Encoding.UTF8.GetString(buffer, 0, length));
+					string message = Encoding.UTF8.GetString(buffer, 0, length);
+					Handle(() => NewMessageReceived?.Invoke(session, message));
 				}
 			}
 			catch (Exception) {
 			}
 			Close(session, CloseReason.ClientClosing);
+		}
+
+		// a handler's fault ends neither the session nor the server
+		private static void Handle(Action handler) {
+			try {
+				handler();
+			}
+			catch (Exception) {
+			}
 		}
 
 		private bool Handshake(Stream stream) {
