@@ -15,7 +15,7 @@ using SuperSocket.SocketBase;
 using SuperSocket.SocketBase.Config;
 
 namespace SuperSocket.SocketBase {
-	public enum SocketMode { Tcp, Udp }
+	public enum SocketMode { Tcp }
 	public enum CloseReason { ServerShutdown, ClientClosing, ProtocolError }
 }
 
