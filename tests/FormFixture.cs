@@ -4,8 +4,6 @@ using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace brateRix.Tests {
 	/// <summary>Runs the program's PrintForm on its own UI thread, as Program.Main does.</summary>
 	public class FormFixture : IDisposable {
