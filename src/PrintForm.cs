@@ -64,8 +64,7 @@ namespace brateRix {
 				else {
 					loadSocket();
 					_serverConfig.Port = port;
-					if (sockeet.Setup(_serverConfig)) {
-						sockeet.Start();
+					if (sockeet.Setup(_serverConfig) && sockeet.Start()) {
 						IniFile.IniWriteValue("ServerConfig", "Port", port.ToString());
 						btn_socket.Text = "停止";
 						isStart = true;

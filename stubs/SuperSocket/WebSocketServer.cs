@@ -66,8 +66,13 @@ namespace SuperSocket.WebSocket {
 			return true;
 		}
 
-		public void Start() {
-			listener.Start(config.ListenBacklog);
+		public bool Start() {
+			try {
+				listener.Start(config.ListenBacklog);
+			}
+			catch (SocketException) {
+				return false;
+			}
 			new Thread(() => {
 				try {
 					while (true) {
@@ -78,6 +83,7 @@ namespace SuperSocket.WebSocket {
 				catch (Exception) {
 				}
 			}) { IsBackground = true }.Start();
+			return true;
 		}
 
 		public void Stop() {
