@@ -209,13 +209,13 @@ namespace brateRix {
 			this.SetMsgText(startMsg);
 
 			this.SetJsonText(value);
-			Thread t = new Thread(new ThreadStart(print));
+			Thread t = new Thread(new ParameterizedThreadStart(print));
 			t.SetApartmentState(ApartmentState.STA);
-			t.Start();
+			t.Start(value);
 		}
 
 		void server_NewSessionConnected(WebSocketSession session) {
-			sessionList.Add(session);
+			lock (sessionList) sessionList.Add(session);
 			string msg = "Welcome " + session.SessionID;
 			this.SendAll(msg);
 			this.SetMsgText("发送消息：" + msg);
@@ -223,7 +223,7 @@ namespace brateRix {
 
 		void server_SessionClosed(WebSocketSession session, SuperSocket.SocketBase.CloseReason value) {
 			string msg = string.Format("断开连接 {0}", value);
-			sessionList.Remove(session);
+			lock (sessionList) sessionList.Remove(session);
 			this.SendAll(msg);
 			this.SetMsgText(msg);
 		}
@@ -234,12 +234,12 @@ namespace brateRix {
 		}
 
 		void SendAll(string msg) {
-			sessionList.ForEach(o => o.Send(msg));
+			lock (sessionList) sessionList.ForEach(o => o.Send(msg));
 		}
 
-		void print() {
+		void print(object json) {
 			try {
-				DataSet myset = baseReport.CreateDataSet(GetJsonText(rTB_json));
+				DataSet myset = baseReport.CreateDataSet((string)json);
 				string taskid = myset.Tables["setting"].Columns.Contains("taskid") ? myset.Tables["setting"].Rows[0]["taskid"].ToString() : Guid.NewGuid().ToString("N");
 				baseReport.RunReport(myset, prinFinish);
 				this.SendAll("{\"taskid\":\"" + taskid + "\",\"msg\":\"SEND_SUCCESS\"}");

@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using System.Net.WebSockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using brateRix.common;
 using Microsoft.Win32;
@@ -115,6 +116,26 @@ namespace brateRix.Tests {
 				b.CloseAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None).Wait();
 				Assert.Equal("断开连接 ClientClosing", Receive(a));
 			}
+			// pages that connect and print at the same moment: each is welcomed and each job printed once, under its own taskid
+			Func<string, int> count = text => app.Log.Split(new[] { text }, StringSplitOptions.None).Length - 1;
+			int welcomes = count("发送消息：Welcome");
+			ClientWebSocket[] pages = Enumerable.Range(0, 10).Select(i => new ClientWebSocket()).ToArray();
+			Task.WaitAll(pages.Select(p => p.ConnectAsync(new Uri("ws://127.0.0.1:" + port + "/"), CancellationToken.None)).ToArray());
+			FormFixture.Until(() => count("发送消息：Welcome") == welcomes + pages.Length, 10);
+			Parallel.For(0, pages.Length, i => Send(pages[i], Job("Pear").Replace("example-1", "job-" + i)));
+			string[] taskids = new string[pages.Length];
+			for (int n = 0; n < taskids.Length;) {
+				Task<string> message = Task.Run(() => Receive(pages[0]));
+				Assert.True(message.Wait(30000), "timed out");
+				if (message.Result.Contains("taskid"))
+					taskids[n++] = message.Result;
+			}
+			Assert.Equal(pages.Select((p, i) => "{\"taskid\":\"job-" + i + "\",\"msg\":\"SEND_SUCCESS\"}").OrderBy(t => t), taskids.OrderBy(t => t));
+			// and are closed at once, as when the browser quits
+			int closes = count("断开连接");
+			foreach (ClientWebSocket p in pages)
+				p.Abort();
+			FormFixture.Until(() => count("断开连接") == closes + pages.Length, 10);
 		}
 
 		[Fact]
