@@ -21,6 +21,8 @@ namespace FastReport {
 		private XDocument template = new XDocument(new XElement("Report"));
 		private DataSet data = new DataSet();
 		public PrintSettings PrintSettings = new PrintSettings();
+		// Mono's printing loses pages printed at the same time, so one prints at a time
+		private static readonly object printing = new object();
 		public event EventHandler FinishReport;
 
 		public void Load(string fileName) {
@@ -52,7 +54,8 @@ namespace FastReport {
 					if (dialog.ShowDialog() != DialogResult.OK)
 						return;
 			}
-			document.Print();
+			lock (printing)
+				document.Print();
 		}
 
 		private PrintDocument Prepare() {
