@@ -75,7 +75,7 @@ namespace brateRix {
 				}
 			}
 			catch (Exception ex) {
-				SetMsgText("系统错误请联系服务商");
+				SetMsgText("系统错误请联系服务商：" + ex.Message);
 			}
 		}
 
@@ -276,6 +276,9 @@ namespace brateRix {
 			catch (Exception ex) {
 				this.SetMsgText("系统错误：" + ex.Message);
 			}
+			finally {
+				rp.Dispose();
+			}
 		}
 
 		void prinFinish(object sender, EventArgs e) {
@@ -361,7 +364,7 @@ namespace brateRix {
 		private bool isToolsShow;
 
 		private void online_update_Click(object sender, EventArgs e) {
-			AutoUpdater.Start("http://print-vendor.example/belridex/updates/AutoUpdater.php?code=" + md5(_computer.CpuID, 16) + "-" + md5(_computer.MacAddress, 16) + "-" + md5(_computer.DiskID, 16));
+			AutoUpdater.Start("https://print-vendor.example/belridex/updates/AutoUpdater.php?code=" + md5(_computer.CpuID, 16) + "-" + md5(_computer.MacAddress, 16) + "-" + md5(_computer.DiskID, 16));
 		}
 		Computer _computer = new Computer();
 		public string md5(string str, int code) {
