@@ -21,7 +21,7 @@ namespace brateRix {
 	public partial class PrintForm : Form {
 		private bool isStart;
 		private bool isLic;
-		private WebSocketServer sockeet;
+		private WebSocketServer server;
 		private string version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
 		private int type = 1;
 		private ServerConfig _serverConfig = new ServerConfig {
@@ -58,13 +58,13 @@ namespace brateRix {
 				if (isStart) {
 					btn_socket.Text = "启动";
 					isStart = false;
-					sockeet.Stop();
+					server.Stop();
 					SetMsgText("WebSocket已停止");
 				}
 				else {
 					loadSocket();
 					_serverConfig.Port = port;
-					if (sockeet.Setup(_serverConfig) && sockeet.Start()) {
+					if (server.Setup(_serverConfig) && server.Start()) {
 						IniFile.IniWriteValue("ServerConfig", "Port", port.ToString());
 						btn_socket.Text = "停止";
 						isStart = true;
@@ -190,10 +190,10 @@ namespace brateRix {
 		}
 
 		private void loadSocket() {
-			sockeet = new WebSocketServer();
-			sockeet.NewSessionConnected += server_NewSessionConnected;
-			sockeet.NewMessageReceived += server_NewMessageReceived;
-			sockeet.SessionClosed += server_SessionClosed;
+			server = new WebSocketServer();
+			server.NewSessionConnected += server_NewSessionConnected;
+			server.NewMessageReceived += server_NewMessageReceived;
+			server.SessionClosed += server_SessionClosed;
 		}
 
 		void server_NewMessageReceived(WebSocketSession session, string value) {
@@ -229,7 +229,7 @@ namespace brateRix {
 		}
 
 		void SendTo(string sessionID, string msg) {
-			sockeet.GetSessionByID(sessionID).Send(msg);
+			server.GetSessionByID(sessionID).Send(msg);
 			this.SetMsgText("发送消息：" + msg);
 		}
 
