@@ -241,7 +241,7 @@ namespace brateRix {
 			try {
 				DataSet myset = baseReport.CreateDataSet((string)json);
 				string taskid = myset.Tables["setting"].Columns.Contains("taskid") ? myset.Tables["setting"].Rows[0]["taskid"].ToString() : Guid.NewGuid().ToString("N");
-				baseReport.RunReport(myset, prinFinish);
+				baseReport.RunReport(myset, printFinish);
 				this.SendAll("{\"taskid\":\"" + taskid + "\",\"msg\":\"SEND_SUCCESS\"}");
 				this.SetMsgText("{\"taskid\":\"" + taskid + "\",\"msg\":\"SEND_SUCCESS\"}");
 			}
@@ -269,7 +269,7 @@ namespace brateRix {
 						myset.Tables["setting"].Rows[0]["action"] = "print";
 						break;
 				}
-				baseReport.RunReport(myset, prinFinish);
+				baseReport.RunReport(myset, printFinish);
 				this.SendAll("{\"taskid\":\"" + taskid + "\",\"msg\":\"SEND_SUCCESS\"}");
 				this.SetMsgText("{\"taskid\":\"" + taskid + "\",\"msg\":\"SEND_SUCCESS\"}");
 			}
@@ -281,7 +281,7 @@ namespace brateRix {
 			}
 		}
 
-		void prinFinish(object sender, EventArgs e) {
+		void printFinish(object sender, EventArgs e) {
 		}
 
 		void SetMsgText(string text) {
@@ -305,7 +305,7 @@ namespace brateRix {
 
 		string GetJsonText(RichTextBox rtb) {
 			if (rtb.InvokeRequired) {
-				commbdelegate cd = new commbdelegate(GetJsonText);
+				GetTextCallBack cd = new GetTextCallBack(GetJsonText);
 				IAsyncResult m = rtb.BeginInvoke(cd, new object[] { rtb });
 				return (string)rtb.EndInvoke(m);
 			}
@@ -376,7 +376,7 @@ namespace brateRix {
 			}
 		}
 		private delegate void SetTextCallBack(string text);
-		public delegate string commbdelegate(RichTextBox rtb);
+		public delegate string GetTextCallBack(RichTextBox rtb);
 
 
 
