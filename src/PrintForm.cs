@@ -42,7 +42,7 @@ namespace brateRix {
 		public PrintForm() {
 			InitializeComponent();
 			tB_port.Text = IniFile.IniReadValue("ServerConfig", "Port");
-			appSettiing.AutoStart(Convert.ToBoolean(IniFile.IniReadValue("ServerConfig", "BootUp")));
+			appSetting.AutoStart(Convert.ToBoolean(IniFile.IniReadValue("ServerConfig", "BootUp")));
 			getSetting();
 			btn_socket_Click(btn_socket, new EventArgs());
 			getPrinters();
@@ -158,7 +158,7 @@ namespace brateRix {
 
 		private void btn_save_Click(object sender, EventArgs e) {
 			IniFile.IniWriteValue("ServerConfig", "BootUp", cB_BootUp.Checked.ToString());
-			appSettiing.AutoStart(cB_BootUp.Checked);
+			appSetting.AutoStart(cB_BootUp.Checked);
 		}
 
 		private void btn_Reset_Click(object sender, EventArgs e) {

@@ -212,14 +212,14 @@ namespace brateRix.Tests {
 				app.On(() => bootUp.Checked = true);
 				app.Click("btn_save_Click");
 				Assert.Equal("True", IniFile.IniReadValue("ServerConfig", "BootUp"));
-				Assert.NotNull(Registry.CurrentUser.OpenSubKey(appSettiing.RunKey).GetValue("brateRix"));
+				Assert.NotNull(Registry.CurrentUser.OpenSubKey(appSetting.RunKey).GetValue("brateRix"));
 			}
 			finally {
 				app.On(() => bootUp.Checked = false);
 				app.Click("btn_save_Click");
 			}
 			Assert.Equal("False", IniFile.IniReadValue("ServerConfig", "BootUp"));
-			Assert.Null(Registry.CurrentUser.OpenSubKey(appSettiing.RunKey).GetValue("brateRix"));
+			Assert.Null(Registry.CurrentUser.OpenSubKey(appSetting.RunKey).GetValue("brateRix"));
 			app.On(() => bootUp.Checked = true);
 			app.Click("btn_Reset_Click");
 			Assert.False(app.On(() => bootUp.Checked));

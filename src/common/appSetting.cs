@@ -2,7 +2,7 @@ using Microsoft.Win32;
 using System.Windows.Forms;
 
 namespace brateRix.common {
-	public static class appSettiing {
+	public static class appSetting {
 		public const string RunKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Run";
 
 		/// <summary>Starts the program with the user's session (the Run key) or stops doing so.</summary>
