@@ -114,7 +114,7 @@ namespace brateRix {
 					SetJsonText(stringWriter.ToString());
 				}
 			}
-			catch (Exception ex) {
+			catch (Exception) {
 				SetMsgText("错误：请填写正确的JSON字符串");
 			}
 
@@ -251,7 +251,6 @@ namespace brateRix {
 		}
 
 		public void tools_print() {
-			Report rp = new Report();
 			try {
 				DataSet myset = baseReport.CreateDataSet(GetJsonText(rTB_json));
 				string taskid = myset.Tables["setting"].Columns.Contains("taskid") ? myset.Tables["setting"].Rows[0]["taskid"].ToString() : Guid.NewGuid().ToString("N");
@@ -275,9 +274,6 @@ namespace brateRix {
 			}
 			catch (Exception ex) {
 				this.SetMsgText("系统错误：" + ex.Message);
-			}
-			finally {
-				rp.Dispose();
 			}
 		}
 

@@ -17,7 +17,7 @@ namespace FastReport {
 		public string Printer = "";
 	}
 
-	public class Report : System.ComponentModel.Component {
+	public class Report {
 		private XDocument template = new XDocument(new XElement("Report"));
 		private DataSet data = new DataSet();
 		public PrintSettings PrintSettings = new PrintSettings();
